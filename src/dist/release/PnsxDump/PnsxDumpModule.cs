@@ -18,9 +18,11 @@ namespace PnsxDump
             return XDocument.Parse(File.ReadAllText(path)).Root.DescendantsAndSelf();
         }
 
-        static IEnumerable<string> MaterialLines()
+        static List<XElement> AllObjects() { return Networks().SelectMany(Objects).ToList(); }
+
+        static IEnumerable<string> MaterialLines(List<XElement> objects)
         {
-            return Networks().SelectMany(Objects).Where(e => e.Attribute("Material") != null)
+            return objects.Where(e => e.Attribute("Material") != null)
                 .GroupBy(e => e.Attribute("Material").Value)
                 .Select(g => g.Key + ";" + g.Sum(e => (double?)e.Attribute("Length") ?? 0));
         }
@@ -35,12 +37,13 @@ namespace PnsxDump
                         + string.Concat(e.Attributes().Select(a => " " + a.Name + "=" + a.Value))));
         }
 
-        public void GetMat() { File.WriteAllLines(Path.Combine(InstallPaths.RezultDir, "mat.txt"), MaterialLines()); }
+        public void GetMat() { File.WriteAllLines(Path.Combine(InstallPaths.RezultDir, "mat.txt"), MaterialLines(AllObjects())); }
 
         public void ShowVorSoInfo()
         {
-            IEnumerable<string> lines = Networks().SelectMany(Objects).GroupBy(e => e.Name.LocalName)
-                .Select(g => g.Key + ": " + g.Count()).Concat(MaterialLines());
+            List<XElement> objects = AllObjects();
+            IEnumerable<string> lines = objects.GroupBy(e => e.Name.LocalName)
+                .Select(g => g.Key + ": " + g.Count()).Concat(MaterialLines(objects));
             MessageBox.Show(string.Join(Environment.NewLine, lines), "VOR/SO");
         }
     }
