@@ -12,8 +12,8 @@ namespace PnsxDump
         {
             try
             {
-                string logPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pnsx_init_test.log");
-                System.IO.File.AppendAllText(logPath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [PluginHost] " + line + "\r\n");
+                string logPath = Path.Combine(Path.GetTempPath(), "pnsx_init_test.log");
+                File.AppendAllText(logPath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [PluginHost] " + line + "\r\n");
             }
             catch { }
         }
@@ -57,11 +57,11 @@ namespace PnsxDump
 
         private class ActionPluginFunction : PluginFunction
         {
-            private readonly System.Action _action;
-            public ActionPluginFunction(System.Action action) { _action = action; }
+            private readonly Action _action;
+            public ActionPluginFunction(Action action) { _action = action; }
             public override object Execute(object[] args)
             {
-                PnsxDump.PnsxDumpPluginHost.WriteLog("ActionPluginFunction.Execute called!");
+                WriteLog("ActionPluginFunction.Execute called!");
                 _action();
                 return null;
             }
