@@ -4,11 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 
-namespace Topomatic.ApplicationPlatform.SettingsManagement
-{
-    internal class Settings { }
-}
-
 namespace Topomatic.ApplicationPlatform.Plugins
 {
     public abstract class PluginFunction
